@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Text;
 using Circular_Buffers;
 
 namespace DIGITEL_Controllers
@@ -96,4 +100,152 @@ namespace DIGITEL_Controllers
         Pending,
         Dropped,
     };
+
+    /// <summary>
+    /// The controller at the far end of the link: queues framed command packets, sends one at a time
+    /// and takes the answers to them.
+    /// </summary>
+    public class SPC_Controller
+    {
+        /// <summary>
+        /// How long the answer to a sent packet is awaited before the next packet may go.
+        /// </summary>
+        private   const double  ANSWER_TIMEOUT_S = 1.0;
+
+        public    SerialPort    Port { get; }
+
+        /// <summary>
+        /// Two-digit hex address that queued packets go to.
+        /// </summary>
+        public    string        SerialAddr { get; set; }
+
+        public    CommInterface Interface { get; set; }
+
+        /// <summary>
+        /// TFTP server address that the controller last reported; empty while none is known.
+        /// </summary>
+        public    string        TFTP_Srv_Addr { get; private set; }
+
+        private   CircularStringBuffer _txBuffer;
+
+        private   CircularByteBuffer   _rxBuffer;
+
+        /// <summary>
+        /// Characters of the answer taken so far, until its carriage return arrives.
+        /// </summary>
+        private   StringBuilder _rxAnswer;
+
+        /// <summary>
+        /// The sent packet whose answer is awaited, or null.
+        /// </summary>
+        private   string        _awaitedPacket;
+
+        private   DateTime      _answerDeadline;
+
+        public    SPC_Controller()        //   constructor
+        {
+                 Port = new SerialPort();
+                 SerialAddr = "05";
+                 Interface = CommInterface.NoComm;
+                 TFTP_Srv_Addr = "";
+                 _txBuffer = new CircularStringBuffer();
+                 _rxBuffer = new CircularByteBuffer();
+                 _rxAnswer = new StringBuilder();
+        }   //   end of constructor
+
+        /// <summary>
+        /// Sum of the character codes modulo 256, as two upper-case hex digits.
+        /// </summary>
+        private   static string Checksum(string text)
+        {
+            int sum = 0;
+            foreach (char c in text)
+                sum += c;
+            return (sum % 256).ToString("X2");
+        }
+
+        /// <summary>
+        /// Frames the command as "~ AA CC DATA CS\r", addressed to SerialAddr, and queues it.
+        /// </summary>
+        public    void QueueCommand(Commands command, string data)
+        {
+            string packet = " " + SerialAddr + " " + ((int) command).ToString("X2") + " " + (data.Length > 0 ? data + " " : "");
+            _txBuffer.StoreElement("~" + packet + Checksum(packet) + "\r");
+        }
+
+        /// <summary>
+        /// Handles the next queued packet and returns its outcome, or null when none is queued;
+        /// packet is the one taken from the queue, or null while it stays there.
+        /// </summary>
+        public    CmdPktStatus? TransmitPacket(out string packet)
+        {
+            packet = null;
+            if (_txBuffer.BufferIsProcessed())
+                return null;
+            if (Interface == CommInterface.NoComm)
+            {
+                packet = _txBuffer.GetElement();
+                return CmdPktStatus.Dropped;
+            }
+            if (_awaitedPacket != null && DateTime.Now < _answerDeadline)
+                return CmdPktStatus.Pending;
+            packet = _txBuffer.GetElement();
+            Port.Write(packet);
+            _awaitedPacket = packet;
+            _answerDeadline = DateTime.Now.AddSeconds(ANSWER_TIMEOUT_S);
+            return CmdPktStatus.Transmitted;
+        }
+
+        /// <summary>
+        /// Moves the bytes waiting at the port through the receive buffer and returns each answer
+        /// completed by its carriage return, without it.
+        /// </summary>
+        public    List<string> ReceivePackets()
+        {
+            List<string> answers = new List<string>();
+            if (Interface == CommInterface.NoComm)
+                return answers;
+            // At most 255 bytes a call, so that the buffer's head never laps its tail.
+            for (int count = Math.Min(Port.BytesToRead, 255); count > 0; count--)
+                _rxBuffer.StoreElement((byte) Port.ReadByte());
+            while (!_rxBuffer.BufferIsProcessed())
+            {
+                char c = (char) _rxBuffer.GetElement();
+                if (c != '\r')
+                {
+                    _rxAnswer.Append(c);
+                    continue;
+                }
+                answers.Add(_rxAnswer.ToString());
+                TakeAnswer(_rxAnswer.ToString());
+                _rxAnswer.Clear();
+            }
+            return answers;
+        }
+
+        /// <summary>
+        /// Ends the wait; an "AA OK 00 DATA CS" answer to a TFTP address packet makes DATA the known
+        /// TFTP server address, and to a SET_SERIAL_ADDRESS packet makes the address sent the new
+        /// SerialAddr.
+        /// </summary>
+        private   void TakeAnswer(string answer)
+        {
+            string[] fields = answer.Split(' ');
+            if (_awaitedPacket != null && fields.Length > 3 && fields[1] == "OK")
+            {
+                string[] sent = _awaitedPacket.Split(' ');
+                switch ((Commands) Convert.ToInt32(sent[2], 16))
+                {
+                    case Commands.GET_SET_TFTP_SRV_ADDR:
+                        TFTP_Srv_Addr = string.Join(" ", fields, 3, fields.Length - 4);
+                        break;
+                    case Commands.SET_SERIAL_ADDRESS:
+                        SerialAddr = sent[3];
+                        break;
+                }
+            }
+            _awaitedPacket = null;
+        }
+
+    }   // end of class SPC_Controller
 }

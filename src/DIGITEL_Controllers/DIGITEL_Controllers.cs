@@ -216,9 +216,10 @@ namespace DIGITEL_Controllers
                     _rxAnswer.Append(c);
                     continue;
                 }
-                answers.Add(_rxAnswer.ToString());
-                TakeAnswer(_rxAnswer.ToString());
+                string answer = _rxAnswer.ToString();
                 _rxAnswer.Clear();
+                TakeAnswer(answer);
+                answers.Add(answer);
             }
             return answers;
         }

@@ -94,7 +94,7 @@ namespace SPC_UI
             for (int i = 1; i < 256; i++)
                 CB_Serial_Address.Items.Add(i.ToString("X2"));
 
-            Main_Form TheForm = new Main_Form();
+            Main_Form TheForm = null;
 
             foreach (Main_Form form in Application.OpenForms)
             {
@@ -123,7 +123,12 @@ namespace SPC_UI
 
         private void Apply_Serial_Settings(object sender, EventArgs e)
         {
-            Main_Form TheForm = new Main_Form();
+            //  a box left empty or typed into has no selected item: apply nothing until each has one
+            if (CB_COM_Port.SelectedItem == null || CB_Baud_Rate.SelectedItem == null || CB_Data_Bits.SelectedItem == null || CB_Parity.SelectedItem == null
+                || CB_Stop_Bits.SelectedItem == null || CB_Flow_Control.SelectedItem == null || CB_Serial_Address.SelectedItem == null)
+                return;
+
+            Main_Form TheForm = null;
 
             foreach (Main_Form form in Application.OpenForms)
             {

@@ -55,7 +55,7 @@ namespace SPC_UI
 
         private void Apply_TFTP_Address(object sender, EventArgs e)
         {
-            Main_Form TheForm = new Main_Form();
+            Main_Form TheForm = null;
 
             foreach (Main_Form form in Application.OpenForms)
             {

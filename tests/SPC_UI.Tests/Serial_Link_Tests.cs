@@ -105,6 +105,10 @@ public class Serial_Link_Tests : IDisposable
         main.Show();
         main.Open_Serial_Connection();
         var dialog = Open_Dialog<Serial_Port_Form>("Menu_Serial_Port");
+        Find<ComboBox>(dialog, "CB_COM_Port").SelectedIndex = -1;
+        Find<Button>(dialog, "Btn_Apply").PerformClick();
+        Assert.True(main.SPC.Port.IsOpen && !dialog.IsDisposed);
+        Find<ComboBox>(dialog, "CB_COM_Port").SelectedItem = PORT;
         Find<ComboBox>(dialog, "CB_Serial_Address").SelectedItem = "0A";
         Find<Button>(dialog, "Btn_Apply").PerformClick();
         Assert.Equal("05", main.SPC.SerialAddr);

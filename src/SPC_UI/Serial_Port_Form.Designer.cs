@@ -144,25 +144,17 @@ namespace SPC_UI
 
             string serial_address = CB_Serial_Address.SelectedItem.ToString();
 
-            string baud_rate = CB_Baud_Rate.SelectedItem.ToString();
-
-            string data_bits = CB_Data_Bits.SelectedItem.ToString();
-
-            string parity = CB_Parity.SelectedItem.ToString();
-
-            string stop_bits = CB_Stop_Bits.SelectedItem.ToString();
-
             TheForm.Close_Serial_Connection();
 
             TheForm.SPC.Port.PortName = CB_COM_Port.SelectedItem.ToString();
 
-            TheForm.SPC.Port.BaudRate = int.Parse(baud_rate);
+            TheForm.SPC.Port.BaudRate = int.Parse(CB_Baud_Rate.SelectedItem.ToString());
 
-            TheForm.SPC.Port.DataBits = int.Parse(data_bits);
+            TheForm.SPC.Port.DataBits = int.Parse(CB_Data_Bits.SelectedItem.ToString());
 
-            TheForm.SPC.Port.Parity = (Parity) Enum.Parse(typeof(Parity), parity);
+            TheForm.SPC.Port.Parity = (Parity) Enum.Parse(typeof(Parity), CB_Parity.SelectedItem.ToString());
 
-            TheForm.SPC.Port.StopBits = (StopBits) Enum.Parse(typeof(StopBits), stop_bits);
+            TheForm.SPC.Port.StopBits = (StopBits) Enum.Parse(typeof(StopBits), CB_Stop_Bits.SelectedItem.ToString());
 
             TheForm.SPC.Port.Handshake = (Handshake) Enum.Parse(typeof(Handshake), CB_Flow_Control.SelectedItem.ToString());
 
@@ -179,7 +171,7 @@ namespace SPC_UI
 
             catch (UnauthorizedAccessException)
             {
-                MessageBox.Show("Cannot open " + CB_COM_Port.SelectedItem.ToString() + " port!\nPlease select " + "another port.");
+                MessageBox.Show("Cannot open " + CB_COM_Port.SelectedItem.ToString() + " port!\nPlease select another port.");
             }
 
             catch
